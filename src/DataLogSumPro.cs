@@ -162,7 +162,7 @@ namespace GeoWcfLibrary
             List<DailyLogSumObj> backList = null;
             DataTable ds;
             DbPro dbp = new DbPro();
-            dbp.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<password>;", mSql, out ds);
+            dbp.GetData(DbPro.db_frims, mSql, out ds);
             if (ds != null && ds.Rows.Count > 0)
             {
                 backList = new List<DailyLogSumObj>();
@@ -543,7 +543,7 @@ namespace GeoWcfLibrary
             List<DailySumTimeObj> backList = null;
             DataTable ds;
             DbPro dbp = new DbPro();
-            dbp.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<password>;", mSql, out ds);
+            dbp.GetData(DbPro.db_frims, mSql, out ds);
             if (ds != null && ds.Rows.Count > 0)
             {
                 backList = new List<DailySumTimeObj>();
@@ -585,7 +585,7 @@ namespace GeoWcfLibrary
             List<DDailyTypeObj> backList = null;
             DataTable ds;
             DbPro dbp = new DbPro();
-            dbp.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<password>;", mSql, out ds);
+            dbp.GetData(DbPro.db_frims, mSql, out ds);
             if (ds != null && ds.Rows.Count > 0)
             {
                 backList = new List<DDailyTypeObj>();
@@ -788,7 +788,7 @@ namespace GeoWcfLibrary
             string mSql = "SELECT * FROM Brims.dbo.Customer";
             DataTable ds;
             DbPro dbp = new DbPro();
-            dbp.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<password>;", mSql, out ds);
+            dbp.GetData(DbPro.db_frims, mSql, out ds);
             if (ds != null && ds.Rows.Count > 0)
             {
                 backList = new List<CustomerObj>();

@@ -51,7 +51,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -144,7 +144,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -179,7 +179,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -227,7 +227,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -287,7 +287,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -335,7 +335,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {
@@ -386,7 +386,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {

@@ -76,7 +76,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {

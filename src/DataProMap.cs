@@ -17,7 +17,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
             ret = GetList(dept, dt);
 
             return ret;
@@ -66,7 +66,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
             ret = GetOrderList(dt);
 
             return ret;
@@ -118,7 +118,7 @@ namespace GeoWcfLibrary
             DataTable dt;
 
             DbPro dbPro = new DbPro();
-            dbPro.GetData("Driver={SQL Server};Server=db-host.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", mSql, out dt);
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {

@@ -9,7 +9,7 @@ namespace GeoWcfLibrary
 {
     public class DbPro
     {
-        public const string db_frims = "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=YOUR_DB_PASSWORD;";
+        public static readonly string db_frims = System.Configuration.ConfigurationManager.AppSettings["db_frims"] ?? "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=YOUR_DB_PASSWORD;";
 
         public string GetData(string connString, string sql, out DataTable dt)
         {

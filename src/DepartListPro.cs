@@ -17,7 +17,7 @@ namespace GeoWcfLibrary
 
             System.Data.DataTable dt;
             DbPro db3 = new DbPro();
-            string dsn = "Driver={SQL Server};Server=data-server.example;Database=Brims;UID=sa;PWD=<password>;";
+            string dsn = DbPro.db_frims;
             db3.GetData(dsn, sql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)

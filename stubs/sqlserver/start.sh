@@ -8,7 +8,7 @@ root=$(cd "$here/../.." && pwd)
 
 missing=""
 for p in mono-complete unixodbc odbc-postgresql postgresql; do
-    dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
+    dpkg-query -W -f='${Status}' "$p" 2>/dev/null | grep -q "install ok installed" || missing="$missing $p"
 done
 if [ -n "$missing" ]; then
     apt-get update -qq

@@ -1,6 +1,6 @@
 // Stand-in for the maker's Encryption.Keys.Key, which can't be had: AES with a keySize-bit key
-// derived from a constant kept here, a random IV carried in the token, an HMAC so that a token it
-// did not make is refused, and hex output so that a token survives a URL query.
+// derived from a constant kept here, a random IV carried in the token, and hex output so that a
+// token survives a URL query. Its callers check what it decrypts (Encode.Decryption's sum).
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -10,7 +10,6 @@ namespace Encryption.Keys
     public class Key
     {
         private const string Secret = "GeoWcfLibrary stand-in key";
-        private const int MacSize = 16;
 
         public string Encryption(int keySize, string text)
         {
@@ -19,13 +18,12 @@ namespace Encryption.Keys
                 aes.GenerateIV();
                 byte[] plain = Encoding.UTF8.GetBytes(text);
                 byte[] cipher = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
-                byte[] body = Concat(aes.IV, cipher);
-                return ToHex(Concat(body, Mac(keySize, body)));
+                return ToHex(Concat(aes.IV, cipher));
             }
         }
 
         /// <summary>
-        /// Returns "" for text that is not a token made by Encryption with the same keySize.
+        /// Returns "" for text that is not hex of an IV and whole AES blocks, or that does not decrypt.
         /// </summary>
         public string Decryption(int keySize, string text)
         {
@@ -33,21 +31,14 @@ namespace Encryption.Keys
             {
                 if (text.Length % 2 != 0) return "";
                 byte[] token = FromHex(text);
-                int bodyLength = token.Length - MacSize;
-                if (bodyLength < 32) return "";
-                byte[] body = new byte[bodyLength];
-                Array.Copy(token, body, bodyLength);
-                byte[] mac = Mac(keySize, body);
-                int diff = 0;
-                for (int i = 0; i < MacSize; i++) diff |= mac[i] ^ token[bodyLength + i];
-                if (diff != 0) return "";
+                if (token.Length < 32) return "";
 
                 using (Aes aes = CreateAes(keySize))
                 {
                     byte[] iv = new byte[16];
-                    Array.Copy(body, iv, 16);
+                    Array.Copy(token, iv, 16);
                     aes.IV = iv;
-                    byte[] plain = aes.CreateDecryptor().TransformFinalBlock(body, 16, bodyLength - 16);
+                    byte[] plain = aes.CreateDecryptor().TransformFinalBlock(token, 16, token.Length - 16);
                     return Encoding.UTF8.GetString(plain);
                 }
             }
@@ -63,16 +54,6 @@ namespace Encryption.Keys
             aes.KeySize = keySize;
             aes.Key = Derive("aes", keySize / 8);
             return aes;
-        }
-
-        private static byte[] Mac(int keySize, byte[] body)
-        {
-            using (HMACSHA256 hmac = new HMACSHA256(Derive("mac" + keySize, 32)))
-            {
-                byte[] mac = new byte[MacSize];
-                Array.Copy(hmac.ComputeHash(body), mac, MacSize);
-                return mac;
-            }
         }
 
         private static byte[] Derive(string purpose, int length)

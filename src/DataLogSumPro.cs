@@ -318,9 +318,9 @@ namespace GeoWcfLibrary
                 w_sql += " AND " + name_sql;
             }
 
-            // The ordering puts DSR_ID first, ahead of the person and day columns that
-            // ConvertToSumTime groups on.
-            eSql = eSql + w_sql + " ORDER BY A.DSR_ID,A.Dept_Name,A.DSR_User,A.DSR_Name,A.DSR_Day,A.Type_Name";
+            // The ordering keeps each person's day together for ConvertToSumTime, with the records
+            // of one day in DSR_ID order.
+            eSql = eSql + w_sql + " ORDER BY A.Dept_Name,A.DSR_User,A.DSR_Name,A.DSR_Day,A.DSR_ID,A.Type_Name";
 
             return eSql;
         }
@@ -474,7 +474,7 @@ namespace GeoWcfLibrary
         public List<DDailySumTimeObj> GetSumTimeList(string custId, string data)
         {
             //先取DailyLog_Type
-            List<DDailyTypeObj> typeList = GetDailyTypeNameList(custId);
+            List<DDailyTypeObj> typeList = GetDailyTypeNameList(custId) ?? new List<DDailyTypeObj>();
 
             DailyLogSumPro dpro = new DailyLogSumPro();
             DailyLogAskObj obj = GetDailyLogAskObj(data);
@@ -603,9 +603,8 @@ namespace GeoWcfLibrary
 
         /// <summary>
         /// Starts a summary from a group's first row. It creates one SumData entry per type in
-        /// typeList, in typeList order, so every summary has the same columns. typeList must not be
-        /// null: GetDailyTypeNameList returns null for a customer with no types, and the foreach
-        /// would then throw.
+        /// typeList, in typeList order, so every summary has the same columns. For a customer with
+        /// no types, GetSumTimeList passes an empty typeList, and SumData stays empty.
         /// </summary>
         private void SetDailySumTimeObj(List<DDailyTypeObj> typeList, DailyLogSumObj sumObj, DDailySumTimeObj obj)
         {

@@ -52,21 +52,23 @@ public class DailyAndListJobTests
     public void CustomersDayOnePerPersonWithTypesInOrderAndSpanFromStatusOneTypes()
     {
         Db.Insert("DailyLog_Type", "Cust_ID, DLT_Name, DLT_Status", "12, 'Drive', 1", "12, 'Break', 0", "12, 'Load', 1", "13, 'Other', 1");
-        Db.Insert("Department", "Dept_ID, Cust_ID, Dept_Name, Dept_TimeZone", "1200, 12, 'J12 Dept', 0", "1300, 13, 'J13 Dept', 0");
-        Db.Insert("Asset", "Asset_ID, Dept_ID, Asset_Pin", "'J12A', 1200, 'P12A'", "'J12B', 1200, 'P12B'", "'J13A', 1300, 'P13A'");
+        Db.Insert("Department", "Dept_ID, Cust_ID, Dept_Name, Dept_TimeZone", "1200, 12, 'J12 Dept', 0", "1300, 13, 'J13 Dept', 0", "1600, 16, 'J16 Dept', 0");
+        Db.Insert("Asset", "Asset_ID, Dept_ID, Asset_Pin", "'J12A', 1200, 'P12A'", "'J12B', 1200, 'P12B'", "'J13A', 1300, 'P13A'", "'J16A', 1600, 'P16A'");
         Db.Insert("DailySumRecord", "DSR_ID, Dept_Name, DSR_Pin, DSR_User, DSR_Name, DSR_Day, Type_Name, Start_Date, Start_Time, End_Date, End_Time, Active_Time",
             "1201, 'J12 Dept', 'P12A', 'u12a', 'Amy', '2026-06-01', 'Break', '2026-06-01', '07:00', '2026-06-01', '07:30', '0:30'",
             "1202, 'J12 Dept', 'P12A', 'u12a', 'Amy', '2026-06-01', 'Drive', '2026-06-01', '08:00', '2026-06-01', '10:00', '2:00'",
             "1203, 'J12 Dept', 'P12A', 'u12a', 'Amy', '2026-06-01', 'Load', '2026-06-01', '13:00', '2026-06-01', '17:00', '4:00'",
-            "1204, 'J12 Dept', 'P12A', 'u12a', 'Amy', '2026-06-01', 'Break', '2026-06-01', '17:00', '2026-06-01', '17:15', '0:15'",
+            "1207, 'J12 Dept', 'P12A', 'u12a', 'Amy', '2026-06-01', 'Break', '2026-06-01', '17:00', '2026-06-01', '17:15', '0:15'",
             "1205, 'J12 Dept', 'P12B', 'u12b', 'Bo', '2026-06-01', 'Drive', '2026-06-01', '09:00', '2026-06-01', '11:00', '2:00'",
-            "1206, 'J12 Dept', 'P13A', 'u13', 'Cal', '2026-06-01', 'Drive', '2026-06-01', '09:00', '2026-06-01', '11:00', '2:00'");
+            "1206, 'J12 Dept', 'P13A', 'u13', 'Cal', '2026-06-01', 'Drive', '2026-06-01', '09:00', '2026-06-01', '11:00', '2:00'",
+            "1601, 'J16 Dept', 'P16A', 'u16', 'Dan', '2026-06-01', 'Drive', '2026-06-01', '09:00', '2026-06-01', '11:00', '2:00'");
 
         var days = Db.Service.GetSumTimeList("12", "{\"StartDay\":\"2026-06-01\",\"EndDay\":\"2026-06-01\"}");
 
         Assert.Equal(new[] { "Drive", "Break", "Load" }, Db.Service.GetDailyTypeNameList("12").Select(t => t.Name));
         Assert.Equal(new[] { "Amy|0|08:00|17:00|2:00,0:15,4:00", "Bo|1|09:00|11:00|2:00,," },
             days.Select(d => d.Name + "|" + d.Status + "|" + d.Start_Time + "|" + d.End_Time + "|" + string.Join(",", d.SumData.Select(s => s.Data))));
+        Assert.Equal(new[] { "Dan|0|0" }, Db.Service.GetSumTimeList("16", "{}").Select(d => d.Name + "|" + d.Status + "|" + d.SumData.Count));
     }
 
     [Fact]

@@ -20,9 +20,9 @@ namespace GeoWcfLibrary
             DbQuery dbQuery = new DbQuery();
             string mSql = dbQuery.GetOrderInfoByOrdId(ordId);
 
-            OrderData postion = GetOrderData(mSql);
+            OrderData ret = GetOrderData(mSql);
 
-            return postion;
+            return ret;
         }
 
         public OrderData GetOrderDataByPro(string proNo)
@@ -30,9 +30,9 @@ namespace GeoWcfLibrary
             DbQuery dbQuery = new DbQuery();
             string mSql = dbQuery.GetOrderInfoByOrdNo(proNo);
 
-            OrderData postion = GetOrderData(mSql);
+            OrderData ret = GetOrderData(mSql);
 
-            return postion;
+            return ret;
         }
 
         public OrderData GetOrderInfo(string aId, string proNo)
@@ -40,9 +40,9 @@ namespace GeoWcfLibrary
             DbQuery dbQuery = new DbQuery();
             string mSql = dbQuery.GetOrderInfo(aId, proNo);
 
-            OrderData postion = GetOrderInfo(mSql);
+            OrderData ret = GetOrderInfo(mSql);
 
-            return postion;
+            return ret;
         }
 
         private OrderData GetOrderData(string mSql)
@@ -70,8 +70,8 @@ namespace GeoWcfLibrary
                         ret.OD_Company = dr["OD_Company"].ToString().TrimEnd();
                         ret.OD_Address1 = dr["OD_Address1"].ToString().TrimEnd();
                         ret.OD_Address2 = dr["OD_Address2"].ToString().TrimEnd();
-                        ret.OD_City = dr["OD_City"].ToString().TrimEnd().TrimEnd();
-                        ret.OD_Prov = dr["OD_Prov"].ToString().TrimEnd().TrimEnd();
+                        ret.OD_City = dr["OD_City"].ToString().TrimEnd();
+                        ret.OD_Prov = dr["OD_Prov"].ToString().TrimEnd();
                         ret.OD_Country = dr["OD_Country"].ToString().TrimEnd();
                         ret.OD_Postal = dr["OD_Postal"].ToString().TrimEnd();
                         ret.Stop_Lat = dr["OD_Stop_Lat"].ToString();
@@ -241,8 +241,8 @@ namespace GeoWcfLibrary
                 ret.OD_Company = dr["OD_Company"].ToString().TrimEnd();
                 ret.OD_Address1 = dr["OD_Address1"].ToString().TrimEnd();
                 ret.OD_Address2 = dr["OD_Address2"].ToString().TrimEnd();
-                ret.OD_City = dr["OD_City"].ToString().TrimEnd().TrimEnd();
-                ret.OD_Prov = dr["OD_Prov"].ToString().TrimEnd().TrimEnd();
+                ret.OD_City = dr["OD_City"].ToString().TrimEnd();
+                ret.OD_Prov = dr["OD_Prov"].ToString().TrimEnd();
                 ret.OD_Country = dr["OD_Country"].ToString().TrimEnd();
                 ret.OD_Postal = dr["OD_Postal"].ToString().TrimEnd();
                 ret.Stop_Lat = dr["OD_Stop_Lat"].ToString();
@@ -306,8 +306,8 @@ namespace GeoWcfLibrary
                         ret.OD_Company = dr["OD_Company"].ToString().TrimEnd();
                         ret.OD_Address1 = dr["OD_Address1"].ToString().TrimEnd();
                         ret.OD_Address2 = dr["OD_Address2"].ToString().TrimEnd();
-                        ret.OD_City = dr["OD_City"].ToString().TrimEnd().TrimEnd();
-                        ret.OD_Prov = dr["OD_Prov"].ToString().TrimEnd().TrimEnd();
+                        ret.OD_City = dr["OD_City"].ToString().TrimEnd();
+                        ret.OD_Prov = dr["OD_Prov"].ToString().TrimEnd();
                         ret.OD_Country = dr["OD_Country"].ToString().TrimEnd();
                         ret.OD_Postal = dr["OD_Postal"].ToString().TrimEnd();
                         ret.Stop_Lat = dr["OD_Stop_Lat"].ToString();

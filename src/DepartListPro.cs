@@ -16,9 +16,8 @@ namespace GeoWcfLibrary
             string sql = "SELECT * FROM Brims.dbo.Department WHERE Cust_ID='" + SqlText.Escape(custId) + "'";
 
             System.Data.DataTable dt;
-            DbPro db3 = new DbPro();
-            string dsn = DbPro.db_frims;
-            db3.GetData(dsn, sql, out dt);
+            DbPro dbPro = new DbPro();
+            dbPro.GetData(DbPro.db_frims, sql, out dt);
 
             if (dt != null && dt.Rows.Count > 0)
             {

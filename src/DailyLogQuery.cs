@@ -55,7 +55,7 @@ namespace GeoWcfLibrary
             bool result = false;
             try
             {
-                DateTime date = DateTime.Parse(str);
+                DateTime.Parse(str);
                 result = true;
             }
             catch

@@ -119,8 +119,8 @@ namespace GeoWcfLibrary
         {
             DailyLogAskObj obj = GetDailyLogAskObj(data);
 
-            DailyLogSumQuery cTable = new DailyLogSumQuery();
-            string mSql = cTable.GetSql(obj);
+            DailyLogSumQuery query = new DailyLogSumQuery();
+            string mSql = query.GetSql(obj);
 
             List<DailyLogSumObj> backList = GetDailyLogSumList(mSql);
 
@@ -133,8 +133,8 @@ namespace GeoWcfLibrary
         /// </summary>
         public List<DailyLogSumObj> GetSumTimeList(string custId, DailyLogAskObj obj)
         {
-            DailyLogSumQuery cTable = new DailyLogSumQuery();
-            string mSql = cTable.GetSumTimeSql(custId, obj);
+            DailyLogSumQuery query = new DailyLogSumQuery();
+            string mSql = query.GetSumTimeSql(custId, obj);
 
             List<DailyLogSumObj> backList = GetDailyLogSumList(mSql);
 
@@ -160,13 +160,13 @@ namespace GeoWcfLibrary
         private List<DailyLogSumObj> GetDailyLogSumList(string mSql)
         {
             List<DailyLogSumObj> backList = null;
-            DataTable ds;
-            DbPro dbp = new DbPro();
-            dbp.GetData(DbPro.db_frims, mSql, out ds);
-            if (ds != null && ds.Rows.Count > 0)
+            DataTable dt;
+            DbPro dbPro = new DbPro();
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
+            if (dt != null && dt.Rows.Count > 0)
             {
                 backList = new List<DailyLogSumObj>();
-                foreach (DataRow dr in ds.Rows)
+                foreach (DataRow dr in dt.Rows)
                 {
                     DailyLogSumObj obj = GetDailyLogSumObj(dr);
                     backList.Add(obj);
@@ -331,17 +331,17 @@ namespace GeoWcfLibrary
         /// </summary>
         private Boolean IsDate(string str)
         {
-            Boolean bActive = false;
+            Boolean result = false;
             try
             {
-                DateTime dt = DateTime.Parse(str);
-                bActive = true;
+                DateTime.Parse(str);
+                result = true;
             }
             catch
             {
             }
 
-            return bActive;
+            return result;
         }
     }
     #endregion
@@ -463,8 +463,8 @@ namespace GeoWcfLibrary
         {
             DailyLogAskObj obj = GetDailyLogAskObj(data);
 
-            DailySumTimeQuery cTable = new DailySumTimeQuery();
-            string mSql = cTable.GetSql(obj);
+            DailySumTimeQuery query = new DailySumTimeQuery();
+            string mSql = query.GetSql(obj);
 
             List<DailySumTimeObj> backList = GetDailySumTimeList(mSql);
 
@@ -541,13 +541,13 @@ namespace GeoWcfLibrary
         private List<DailySumTimeObj> GetDailySumTimeList(string mSql)
         {
             List<DailySumTimeObj> backList = null;
-            DataTable ds;
-            DbPro dbp = new DbPro();
-            dbp.GetData(DbPro.db_frims, mSql, out ds);
-            if (ds != null && ds.Rows.Count > 0)
+            DataTable dt;
+            DbPro dbPro = new DbPro();
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
+            if (dt != null && dt.Rows.Count > 0)
             {
                 backList = new List<DailySumTimeObj>();
-                foreach (DataRow dr in ds.Rows)
+                foreach (DataRow dr in dt.Rows)
                 {
                     DailySumTimeObj obj = GetDailySumTimeObj(dr);
                     backList.Add(obj);
@@ -583,13 +583,13 @@ namespace GeoWcfLibrary
             string mSql = "SELECT * FROM Brims.dbo.DailyLog_Type WHERE Cust_ID='" + SqlValue.Quote(custId) + "'";
 
             List<DDailyTypeObj> backList = null;
-            DataTable ds;
-            DbPro dbp = new DbPro();
-            dbp.GetData(DbPro.db_frims, mSql, out ds);
-            if (ds != null && ds.Rows.Count > 0)
+            DataTable dt;
+            DbPro dbPro = new DbPro();
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
+            if (dt != null && dt.Rows.Count > 0)
             {
                 backList = new List<DDailyTypeObj>();
-                foreach (DataRow dr in ds.Rows)
+                foreach (DataRow dr in dt.Rows)
                 {
                     DDailyTypeObj obj = new DDailyTypeObj();
                     obj.Name = dr["DLT_Name"].ToString().TrimEnd();
@@ -750,17 +750,17 @@ namespace GeoWcfLibrary
 
         private Boolean IsDate(string str)
         {
-            Boolean bActive = false;
+            Boolean result = false;
             try
             {
-                DateTime dt = DateTime.Parse(str);
-                bActive = true;
+                DateTime.Parse(str);
+                result = true;
             }
             catch
             {
             }
 
-            return bActive;
+            return result;
         }
     }
     #endregion
@@ -785,13 +785,13 @@ namespace GeoWcfLibrary
             List<CustomerObj> backList = null;
 
             string mSql = "SELECT * FROM Brims.dbo.Customer";
-            DataTable ds;
-            DbPro dbp = new DbPro();
-            dbp.GetData(DbPro.db_frims, mSql, out ds);
-            if (ds != null && ds.Rows.Count > 0)
+            DataTable dt;
+            DbPro dbPro = new DbPro();
+            dbPro.GetData(DbPro.db_frims, mSql, out dt);
+            if (dt != null && dt.Rows.Count > 0)
             {
                 backList = new List<CustomerObj>();
-                foreach (DataRow dr in ds.Rows)
+                foreach (DataRow dr in dt.Rows)
                 {
                     CustomerObj obj = new CustomerObj();
                     // CustId is not trimmed, unlike the other fields, so any padding stays in the

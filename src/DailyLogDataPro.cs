@@ -47,8 +47,8 @@ namespace GeoWcfLibrary
                 ret = new List<DailyLogObj>();
                 foreach (DataRow dr in dt.Rows)
                 {
-                    DailyLogObj geo = GetDailyLogObj(dr);
-                    ret.Add(geo);
+                    DailyLogObj obj = GetDailyLogObj(dr);
+                    ret.Add(obj);
                 }
             }
 

@@ -12,8 +12,8 @@ namespace GeoWcfLibrary
         {
             HotSpotObj obj = GetHotSpotObj(data);
 
-            DbHotSpotQuery db = new DbHotSpotQuery();
-            string sql = db.GetSql(obj);
+            DbHotSpotQuery query = new DbHotSpotQuery();
+            string sql = query.GetSql(obj);
 
             List<GeoHotSpot> list = GetGeoHotSpotList(sql);
 
@@ -22,8 +22,8 @@ namespace GeoWcfLibrary
 
         private HotSpotObj GetHotSpotObj(string data)
         {
-            JavaScriptSerializer Serialize = new JavaScriptSerializer();
-            HotSpotObj obj = Serialize.Deserialize<HotSpotObj>(data);
+            JavaScriptSerializer js = new JavaScriptSerializer();
+            HotSpotObj obj = js.Deserialize<HotSpotObj>(data);
             return obj;
         }
 

@@ -28,16 +28,16 @@ namespace GeoWcfLibrary
             List<MapData> ret = null;
             if (dt != null && dt.Rows.Count > 0)
             {
-                string ass_id = "";
+                string assetId = "";
                 ret = new List<MapData>();
                 foreach (DataRow dr in dt.Rows)
                 {
-                    if (ass_id != dr["Asset_ID"].ToString())
+                    if (assetId != dr["Asset_ID"].ToString())
                     {
-                        ass_id = dr["Asset_ID"].ToString();
+                        assetId = dr["Asset_ID"].ToString();
                         MapData map = new MapData();
                         map.Dept_Id = dept_id;
-                        map.Asset_Id = ass_id;
+                        map.Asset_Id = assetId;
                         map.Cust_Name = dr["Cust_Name"].ToString().TrimEnd();
                         map.Dept_Name = dr["Dept_Name"].ToString().TrimEnd();
                         map.Asset_User = dr["Asset_User"].ToString().TrimEnd();

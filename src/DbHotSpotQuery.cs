@@ -6,15 +6,15 @@ namespace GeoWcfLibrary
     {
         public string GetSql(HotSpotObj obj)
         {
-            string sql = "SELECT B.Dept_Name, A.OD_Company, A.OD_Address1, A.OD_City, A.OD_Prov, A.OD_Country, A.OD_Postal, A.Cnt, A.OD_Stop_Lat, A.OD_Stop_Lon FROM (SELECT OD_DepartId, OD_Company, OD_Address1, OD_City, OD_Prov, OD_Country, OD_Postal, COUNT(OD_ID) AS Cnt, OD_Stop_Lat, OD_Stop_Lon FROM Brims.dbo.OrderDetail WHERE " + GetDateCondition(obj.StartDate, obj.EndDate) + GetTerminalCondition(obj.Terminal) + GettypeCondition(obj.Type) + GetWgCondition(obj.Twg) + " GROUP BY OD_DepartId, OD_Company, OD_Address1, OD_City, OD_Prov, OD_Country, OD_Postal, OD_Stop_Lat, OD_Stop_Lon ) AS A LEFT JOIN Brims.dbo.Department AS B ON A.OD_DepartId=B.Dept_ID";
+            string sql = "SELECT B.Dept_Name, A.OD_Company, A.OD_Address1, A.OD_City, A.OD_Prov, A.OD_Country, A.OD_Postal, A.Cnt, A.OD_Stop_Lat, A.OD_Stop_Lon FROM (SELECT OD_DepartId, OD_Company, OD_Address1, OD_City, OD_Prov, OD_Country, OD_Postal, COUNT(OD_ID) AS Cnt, OD_Stop_Lat, OD_Stop_Lon FROM Brims.dbo.OrderDetail WHERE " + GetDateCondition(obj.StartDate, obj.EndDate) + GetTerminalCondition(obj.Terminal) + GetTypeCondition(obj.Type) + GetWgCondition(obj.Twg) + " GROUP BY OD_DepartId, OD_Company, OD_Address1, OD_City, OD_Prov, OD_Country, OD_Postal, OD_Stop_Lat, OD_Stop_Lon ) AS A LEFT JOIN Brims.dbo.Department AS B ON A.OD_DepartId=B.Dept_ID";
             return sql;
         }
 
         private string GetDateCondition(string start, string end)
         {
-            string tmp = DateTime.Parse(end).AddDays(1).ToString("yyyy-MM-dd");
+            string dayAfterEnd = DateTime.Parse(end).AddDays(1).ToString("yyyy-MM-dd");
 
-            string cond = "OD_OrderTime>='" + Esc(start) + "' AND OD_OrderTime<'" + tmp + "'";
+            string cond = "OD_OrderTime>='" + Esc(start) + "' AND OD_OrderTime<'" + dayAfterEnd + "'";
             return cond;
         }
 
@@ -24,7 +24,7 @@ namespace GeoWcfLibrary
             return cond;
         }
 
-        private string GettypeCondition(string type)
+        private string GetTypeCondition(string type)
         {
             string cond = "";
             if (type == "0")

@@ -35,7 +35,7 @@ namespace GeoWcfLibrary
             return mSql;
         }
 
-        public string GetRouteIntrasitSql( string startTime, string ordNo )
+        public string GetRouteInTransitSql( string startTime, string ordNo )
         {
             string mSql = "SELECT Loc_Record_ID,Asset_ID,Loc_Lat,Loc_Long,Loc_Record_Time,CONVERT(char(20), Loc_TimeStamp, 120) AS Loc_TimeStamp ,CONVERT(char(20), DATEADD(MILLISECOND, Loc_TimeZone + (DateDiff(MILLISECOND, GetUTCDate(), GetDate()) + 18000000), A.Loc_DateTime), 120) AS Local_TimeStamp FROM Brims.dbo.Location AS A LEFT JOIN Brims.dbo.OrderDetail AS B ON A.Asset_ID=B.OD_UnitId WHERE B.OD_OrderNo='" + Esc( ordNo ) + "' AND B.OD_Status=2 AND A.Loc_DateTime>=DATEADD(minute,-5,B.OD_Ready_At) AND A.Loc_Speed>1.0 ORDER BY A.Loc_Record_Time";
             return mSql;

@@ -137,7 +137,7 @@ namespace GeoWcfLibrary
         }
 
         /// <summary>
-        /// 根據 ge_ID + 訂單時間 取得該訂單後所有記錄的 top 100 location (主要用來過濾Location表的記錄使之只뿭含某訂單)2015/01/16 毒蘋果的方法(用來過濾Location表的記錄只留下該訂單)anti-apple
+        /// 根據 ge_ID + 訂單時間 取得該訂單後所有記錄的 top 100 location (主要用來過濾Location表的記錄使之只包含某訂單)2015/01/16 毒蘋果的方法(用來過濾Location表的記錄只留下該訂單)anti-apple
         /// </summary>
         /// <param name="assetId"></param>
         /// <param name="ordNo"></param>

@@ -19,7 +19,7 @@ namespace GeoWcfLibrary.ordroute
         }
 
         /// <summary>
-        /// 凍成指定長度的小於十的數字字串(主要使用在取得securecode)
+        /// 湊成指定長度的小於十的數字字串(主要使用在取得securecode)
         /// </summary>
         /// <param name="count"></param>
         /// <returns></returns>
